@@ -36,22 +36,19 @@ namespace CydaVik.IXTEREN.Controls
                         negation = true;
                     }
 
+                    bool termResult = false;
                     if (item.Fields.ContainsField(fieldName))
                     {
                         // A term is true when the field exists and its value is not empty.
-                        andResult &= !String.IsNullOrEmpty(item[fieldName] + "");
-                    }
-                    else
-                    {
-                        andResult = false;
+                        termResult = !String.IsNullOrEmpty(item[fieldName] + "");
                     }
 
-                    // Negation inverts the running AND result so far, not only this term: "A*!B"
-                    // gives not(A and B).
+                    // Negation inverts only this term: "A*!B" gives A and not B.
                     if (negation)
                     {
-                        andResult = !andResult;
+                        termResult = !termResult;
                     }
+                    andResult &= termResult;
                 }
                 result |= andResult;
 

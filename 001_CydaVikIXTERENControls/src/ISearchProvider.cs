@@ -4,8 +4,6 @@ using Microsoft.SharePoint;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint.Utilities;
 using System.Web;
-using Microsoft.SharePoint.JSGrid;
-using Microsoft.SharePoint.Administration;
 
 namespace CydaVik.IXTEREN.Controls
 {

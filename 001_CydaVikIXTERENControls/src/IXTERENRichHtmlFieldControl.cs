@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Net.Mail;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
-using Microsoft.SharePoint.WebPartPages;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint.Publishing.WebControls;
 using Microsoft.SharePoint.Publishing;

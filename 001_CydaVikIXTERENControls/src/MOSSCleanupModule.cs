@@ -3,17 +3,13 @@ using System.Web;
 using System.Xml;
 
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Navigation;
-using Microsoft.SharePoint.Publishing.Fields;
-using Microsoft.SharePoint.WebPartPages;
 
 using System.Configuration;
 
 using CydaVik.IXTEREN.Tools;
 using CydaVik.IXTEREN.Tools.Utils;
 using Microsoft.SharePoint.Publishing;
-using Microsoft.SharePoint.Publishing.Navigation;
 using Microsoft.SharePoint.Utilities;
 
 namespace CydaVik.IXTEREN.Controls

@@ -8,11 +8,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Taxonomy;
 using Microsoft.SharePoint.WebControls;
-using Microsoft.SharePoint.Administration;
 using Microsoft.Office.Server.Search.Query;
-using Microsoft.SharePoint.WebPartPages;
 using System.Web.UI.WebControls.WebParts;
 
 namespace CydaVik.IXTEREN.Controls

@@ -1,7 +1,6 @@
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Publishing.WebControls;
 using Microsoft.SharePoint.WebControls;
-using Microsoft.SharePoint.WebPartPages;
 
 namespace CydaVik.IXTEREN.UserControlZone
 {

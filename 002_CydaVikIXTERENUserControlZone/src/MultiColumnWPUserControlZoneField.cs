@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Microsoft.SharePoint.WebPartPages;
 using System.Xml.Serialization;
 
 

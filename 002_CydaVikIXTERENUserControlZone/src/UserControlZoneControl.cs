@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint;
 using System.Web.UI.WebControls.WebParts;
-using Microsoft.SharePoint.WebPartPages;
 
 namespace CydaVik.IXTEREN.UserControlZone
 {

@@ -2,7 +2,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.WebPartPages;
 
 namespace CydaVik.IXTEREN.UserControlZone
 {
