@@ -12,28 +12,37 @@ namespace Microsoft.SharePoint.Navigation
         {
             lock (this)
             {
-                if (root == null) root = AddWeb(SPContext.Current.Site.RootWeb, null);
+                if (root == null)
+                {
+                    SPWeb web = SPContext.Current.Site.RootWeb;
+                    root = new SiteMapNode(this, "/", "/", web.Title);
+                    AddNode(root);
+                    AddWeb(web, root);
+                }
                 return root;
             }
         }
 
-        /// <summary>The web's first page stands for the web; its other pages and subwebs go under it.</summary>
-        SiteMapNode AddWeb(SPWeb web, SiteMapNode parent)
+        /// <summary>A web's node, keyed by the web's url and a slash, holds its pages and subwebs.</summary>
+        void AddWeb(SPWeb web, SiteMapNode webNode)
         {
-            SiteMapNode webNode = null;
             foreach (SPList list in web.Lists)
                 foreach (SPListItem item in list.Items)
                 {
                     if (item.File == null || !item.File.Url.EndsWith(".aspx")) continue;
                     string url = item.File.ServerRelativeUrl;
                     string description = item.Fields.ContainsField("Description") ? item["Description"] + "" : "";
-                    SiteMapNode node = new SiteMapNode(this, url, url, item["Title"] + "", description);
-                    AddNode(node, webNode ?? parent);
-                    webNode = webNode ?? node;
+                    AddNode(new SiteMapNode(this, url, url, item["Title"] + "", description), webNode);
                 }
             foreach (SPWeb subWeb in web.Site.AllWebs)
-                if (subWeb.ParentWeb == web) AddWeb(subWeb, webNode);
-            return webNode;
+            {
+                if (subWeb.ParentWeb != web) continue;
+                string url = subWeb.ServerRelativeUrl + "/";
+                SiteMapNode node = new SiteMapNode(this, url, url, subWeb.Title);
+                AddNode(node, webNode);
+                AddWeb(subWeb, node);
+                if (!node.HasChildNodes) RemoveNode(node);
+            }
         }
 
         protected override SiteMapNode GetRootNodeCore() { return BuildSiteMap(); }

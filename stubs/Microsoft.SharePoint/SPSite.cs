@@ -55,7 +55,7 @@ namespace Microsoft.SharePoint
         /// <summary>Exact web, or with requireExactUrl false the deepest web that holds the url.</summary>
         public SPWeb OpenWeb(string serverRelativeUrl, bool requireExactUrl)
         {
-            string url = "/" + serverRelativeUrl.Trim('/') + "/";
+            string url = ("/" + serverRelativeUrl.Trim('/')).TrimEnd('/') + "/";
             SPWeb found = null;
             foreach (SPWeb web in AllWebs)
             {

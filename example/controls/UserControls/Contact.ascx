@@ -1,0 +1,1 @@
+<%@ Control Language="C#" %><p class="contact">Contact: info@example.org</p>

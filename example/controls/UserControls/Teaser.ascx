@@ -1,0 +1,1 @@
+<%@ Control Language="C#" %><p class="teaser">Teaser: read our news.</p>

@@ -1,0 +1,1 @@
+<!-- #include virtual="/_catalogs/masterpage/IXTERENLayout.aspx" -->

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" ContentType="text/plain" %><html><!-- a page that is not HTML -->
