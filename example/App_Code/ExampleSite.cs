@@ -66,6 +66,7 @@ public static class ExampleSite
         SPListItem home = pages.AddItem("default.aspx", "Home");
         home["A"] = "filled";
         home["Parts"] = "a;b;c";
+        home["Description"] = "The home page of the site";
         home["Body"] = "<p>Logo: <IMG style=\"width: 40px\" alt=Logo src=\"/Images/logo.png\" border=0></p>";
         home["Image"] = "/Images/logo.png;#Logo;#?ImageUrl=/Images/logo.png;#/de/default.aspx";
         home["Zones"] = "Left#;/controls/UserControls/Teaser.ascx##;Right#;/controls/UserControls/Missing.ascx##;";
@@ -101,11 +102,13 @@ public static class ExampleSite
 
         SPWeb de = site.AddWeb("/de", "Deutsch", 1031), en = site.AddWeb("/en", "English", 1033);
         SPList dePages = AddPageList(de, "Pages");
-        dePages.AddItem("default.aspx", "Startseite")["A"] = "gefuellt";
-        dePages.AddItem("nur.aspx", "Nur deutsch");
+        SPListItem deHome = dePages.AddItem("default.aspx", "Startseite");
+        deHome["A"] = "gefuellt";
+        deHome["Description"] = "Die Startseite der site";
+        dePages.AddItem("nur.aspx", "Nur deutsch")["Description"] = "Nur auf der deutschen site";
         AddPageList(de, "SitePages").AddItem("info.aspx", "Info");
         SPListItem enHome = AddPageList(en, "Pages").AddItem("default.aspx", "Home (English)");
-        enHome["Description"] = "The English pages [target:_blank][img:/Images/en.png]";
+        enHome["Description"] = "The English site [target:_blank][img:/Images/en.png]";
         Variations.Current.UserAccessibleLabels.Add(new VariationLabel { Title = "de", DisplayName = "Deutsch", IsSource = true, TopWebUrl = de.Url });
         Variations.Current.UserAccessibleLabels.Add(new VariationLabel { Title = "en", DisplayName = "English", TopWebUrl = en.Url });
         return site;

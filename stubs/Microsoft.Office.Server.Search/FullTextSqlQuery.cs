@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Web;
 using Microsoft.SharePoint;
 
 namespace Microsoft.Office.Server.Search.Query
@@ -50,7 +51,7 @@ namespace Microsoft.Office.Server.Search.Query
                         {
                             { "Path", site.Url + (item.File == null ? web.ServerRelativeUrl : item.File.ServerRelativeUrl) },
                             { "Title", item["Title"] },
-                            { "HitHighlightedSummary", Regex.Replace(text, string.Join("|", patterns), "<c0>$0</c0>", RegexOptions.IgnoreCase) },
+                            { "HitHighlightedSummary", Regex.Replace(HttpUtility.HtmlEncode(text), string.Join("|", patterns), "<c0>$0</c0>", RegexOptions.IgnoreCase) },
                         });
                     }
             return new ResultTableCollection(new ResultTable(rows.Skip(StartRow).Take(RowLimit).ToList(), rows.Count));
