@@ -56,6 +56,7 @@ public static class ExampleSite
 
         SPUser alice = root.EnsureUser("alice"), bob = root.EnsureUser("bob");
         root.EnsureUser("dora");
+        root.EnsureUser("carl");
         SPGroup editors = root.Groups.Add("Editors"), authors = root.Groups.Add("Authors");
         editors.Users.Add(alice);
         editors.Users.Add(bob);
@@ -74,10 +75,6 @@ public static class ExampleSite
         image.Template = "<a href=\"@LINKURL\"><img src=\"@SRC\" alt=\"@ALT\" @LONGDESC /></a>";
         image.LongDescReader = "/longdesc.aspx";
         image.Update();
-        UserControlZoneField zones = (UserControlZoneField)pages.Fields.GetFieldByInternalName("Zones");
-        zones.WebSiteUrl = "/controls";
-        zones.ListTitle = "UserControls";
-        zones.Update();
 
         SPList images = root.Lists.Add("Images", Guid.Empty);
         images.Fields.Add("LongDesc", "Note");
@@ -105,6 +102,7 @@ public static class ExampleSite
         SPListItem deHome = dePages.AddItem("default.aspx", "Startseite");
         deHome["A"] = "gefuellt";
         deHome["Description"] = "Die Startseite der site";
+        deHome["Image"] = "/Images/photo.png;#Foto;#;#";
         dePages.AddItem("nur.aspx", "Nur deutsch")["Description"] = "Nur auf der deutschen site";
         AddPageList(de, "SitePages").AddItem("info.aspx", "Info");
         SPListItem enHome = AddPageList(en, "Pages").AddItem("default.aspx", "Home (English)");
@@ -125,6 +123,10 @@ public static class ExampleSite
         list.Fields.Add("Image", "ImageField");
         list.Fields.Add("Zones", "UserControlZoneField");
         list.Fields.Add("Query", "CQWPZoneField");
+        UserControlZoneField zones = (UserControlZoneField)list.Fields.GetFieldByInternalName("Zones");
+        zones.WebSiteUrl = "/controls";
+        zones.ListTitle = "UserControls";
+        zones.Update();
         return list;
     }
 

@@ -1,14 +1,15 @@
 <%@ Page Language="C#" %>
 <%@ Import Namespace="Microsoft.SharePoint" %>
 <%@ Import Namespace="Microsoft.SharePoint.WebControls" %>
-<%-- The field settings page: ?List=<list title>&Field=<field name> of the root web. --%>
+<%-- The field settings page: ?Web=<web url, default />&List=<list title>&Field=<field name>. --%>
 <script runat="server">
     SPField field;
     IFieldEditor editor;
 
     void Page_Init(object sender, EventArgs e)
     {
-        field = SPContext.Current.Web.Lists[Request.QueryString["List"]].Fields.GetFieldByInternalName(Request.QueryString["Field"]);
+        SPWeb web = SPContext.Current.Site.OpenWeb(Request.QueryString["Web"] ?? "/");
+        field = web.Lists[Request.QueryString["List"]].Fields.GetFieldByInternalName(Request.QueryString["Field"]);
         editor = (IFieldEditor)LoadControl(field.FieldTypeDefinition.FieldEditorUserControl);
         EditorHolder.Controls.Add((Control)editor);
     }

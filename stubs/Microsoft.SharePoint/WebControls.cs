@@ -68,7 +68,12 @@ namespace Microsoft.SharePoint.WebControls
 
         public SPControlMode ControlMode => SPContext.Current.FormContext.FormMode;
 
-        public virtual object Value { get; set; }
+        /// <summary>The item's value, kept as it is unless a field control edits it.</summary>
+        public virtual object Value
+        {
+            get { return ListItemFieldValue; }
+            set { }
+        }
 
         protected virtual string DefaultTemplateName => null;
 
