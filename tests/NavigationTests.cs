@@ -43,7 +43,7 @@ namespace CydaVik.IXTEREN.Tests
             XsltArgumentList args = new XsltArgumentList();
             args.AddParam("Lang", "", "de-DE");
             Assert.Equal("<p lang=\"de-DE\">1</p>", XmlUtil.TransformXslt(XmlUtil.GetXsltDocument(web, "/t.xslt"), "<a x=\"1\" />", args).ToString());
-            Assert.Equal("a", XmlUtil.GetXmlConfigDocument(web, "/t.xslt").DocumentElement.LocalName == "stylesheet" ? "a" : "b");
+            Assert.Equal("stylesheet", XmlUtil.GetXmlConfigDocument(web, "/t.xslt").DocumentElement.LocalName);
             Assert.Null(XmlUtil.GetXmlConfigDocument(web, "/missing.xml"));
         }
     }

@@ -88,7 +88,6 @@ namespace Microsoft.SharePoint
         readonly List<SPListItem> items = new List<SPListItem>();
 
         public SPListItem this[int index] => items[index];
-        public int Count => items.Count;
         internal void Add(SPListItem item) { items.Add(item); }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
@@ -184,7 +183,6 @@ namespace Microsoft.SharePoint
             }
         }
 
-        public string TypeName => Get("TypeName");
         public string FieldTypeClass => Get("FieldTypeClass");
         public string FieldEditorUserControl => Get("FieldEditorUserControl");
 
