@@ -54,4 +54,5 @@ fi
 
 /usr/sbin/apache2 -f "$out/apache.conf"
 trap '/usr/sbin/apache2 -f "$out/apache.conf" -k stop' EXIT
+for i in $(seq 1 60); do curl -s -o /dev/null "http://127.0.0.1:$port/plain.aspx" && break; sleep 1; done
 SITE_URL=http://127.0.0.1:$port dotnet test tests
