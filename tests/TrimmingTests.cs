@@ -14,7 +14,7 @@ namespace CydaVik.IXTEREN.Tests
         public void FieldContentAnalyserDecidesByTheItemsFields()
         {
             // A is filled, B is empty and Missing is not a field of the item.
-            Shows(Site.Div(Site.Get("/"), "trimming-fields"), new[] { "A", "A*!B", "B+A", "!Missing*A" }, new[] { "B", "!A", "A*B" });
+            Shows(Site.Div(Site.Get("/"), "trimming-fields"), new[] { "A", "A*!B", "B+A", "!Missing*A" }, new[] { "B", "!A", "A*B", "B*!A" });
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace Microsoft.SharePoint
         public SPSite(string url)
         {
             SPSite site;
-            lock (sites) site = sites.FindLast(s => url.StartsWith(s.Url, StringComparison.OrdinalIgnoreCase)) ?? sites[sites.Count - 1];
+            lock (sites) site = sites.FindLast(s => url.StartsWith(s.Url, StringComparison.OrdinalIgnoreCase)) ?? throw new FileNotFoundException("There is no site at " + url);
             Url = site.Url; Folder = site.Folder; AllWebs = site.AllWebs; RootWeb = site.RootWeb;
         }
 
@@ -118,10 +118,9 @@ namespace Microsoft.SharePoint
 
         public SPListItem GetListItem(string strUrl)
         {
-            string path = strUrl.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? new Uri(strUrl).AbsolutePath : strUrl;
             foreach (SPList list in Lists)
                 foreach (SPListItem item in list.Items)
-                    if (item.File != null && item.File.ServerRelativeUrl.Equals(path, StringComparison.OrdinalIgnoreCase)) return item;
+                    if (item.File != null && item.File.ServerRelativeUrl.Equals(strUrl, StringComparison.OrdinalIgnoreCase)) return item;
             throw new FileNotFoundException("There is no item at " + strUrl);
         }
 

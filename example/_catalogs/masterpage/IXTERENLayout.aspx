@@ -15,6 +15,7 @@
 <IXTEREN:Trimming Analyser="FieldContent" Expression="B" runat="server"><Content>[B]</Content></IXTEREN:Trimming>
 <IXTEREN:Trimming Analyser="FieldContent" Expression="!A" runat="server"><Content>[!A]</Content></IXTEREN:Trimming>
 <IXTEREN:Trimming Analyser="FieldContent" Expression="A*B" runat="server"><Content>[A*B]</Content></IXTEREN:Trimming>
+<IXTEREN:Trimming Analyser="FieldContent" Expression="B*!A" runat="server"><Content>[B*!A]</Content></IXTEREN:Trimming>
 <IXTEREN:Trimming Analyser="FieldContent" Expression="!Missing*A" runat="server"><Content>[!Missing*A]</Content></IXTEREN:Trimming>
 </div>
 <div id="trimming-members">
