@@ -42,7 +42,7 @@ DirectoryIndex default.aspx
 </Directory>
 MonoServerPath default /usr/bin/mod-mono-server4
 MonoUnixSocket default $out/run/mod_mono
-MonoSetEnv default MONO_IOMAP=all;MONO_REGISTRY_PATH=$out/run/registry
+MonoSetEnv default MONO_IOMAP=all
 MonoApplications default "/:$site"
 AddHandler mono .aspx .ascx .asax .ashx .axd .config .cs .master
 CONF
