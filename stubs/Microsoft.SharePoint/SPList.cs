@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml;
 
 namespace Microsoft.SharePoint
@@ -173,14 +172,7 @@ namespace Microsoft.SharePoint
 
         internal SPFieldTypeDefinition(SPSite site, string typeName)
         {
-            string folder = Path.Combine(site.Folder, "_xml");
-            if (!Directory.Exists(folder)) return;
-            foreach (string file in Directory.GetFiles(folder, "fldtypes*.xml"))
-            {
-                XmlDocument doc = new XmlDocument();
-                doc.Load(file);
-                node = node ?? doc.SelectSingleNode("//FieldType[Field[@Name='TypeName']='" + typeName + "']");
-            }
+            node = site.FieldTypes.Find(n => n.SelectSingleNode("Field[@Name='TypeName']").InnerText == typeName);
         }
 
         public string FieldTypeClass => Get("FieldTypeClass");

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Web;
+using System.Xml;
 
 [assembly: InternalsVisibleTo("Microsoft.SharePoint.Publishing")]
 [assembly: InternalsVisibleTo("Microsoft.Office.Server.Search")]
@@ -37,6 +38,26 @@ namespace Microsoft.SharePoint
 
         public string Url { get; }
         public string Folder { get; }
+
+        List<XmlNode> fieldTypes;
+
+        /// <summary>The FieldType nodes of the fldtypes*.xml files in the folder's _xml folder.</summary>
+        internal List<XmlNode> FieldTypes
+        {
+            get
+            {
+                if (fieldTypes != null) return fieldTypes;
+                List<XmlNode> types = new List<XmlNode>();
+                string folder = Path.Combine(Folder, "_xml");
+                foreach (string file in Directory.Exists(folder) ? Directory.GetFiles(folder, "fldtypes*.xml") : new string[0])
+                {
+                    XmlDocument doc = new XmlDocument();
+                    doc.Load(file);
+                    foreach (XmlNode type in doc.SelectNodes("/FieldTypes/FieldType")) types.Add(type);
+                }
+                return fieldTypes = types;
+            }
+        }
         public string ServerRelativeUrl => "/";
         public SPWeb RootWeb { get; }
 
