@@ -37,22 +37,24 @@ namespace CydaVik.IXTEREN.Tests
 
             page = Site.Get("/?ControlMode=Edit");
             page = Site.PostBack("/?ControlMode=Edit", page, "$UrlSelector", "/Images/logo.png", "$AltText", "Logo", "$LinkUrlSelector", "/de/default.aspx", "$SaveButton", "Save");
-            Assert.Contains("/Images/logo.png;#Logo;#?ImageUrl=/Images/logo.png;#/de/default.aspx", Site.Search("filled"));
+            Assert.Contains("/Images/logo.png;#Logo;#?ImageUrl=%2fImages%2flogo.png;#/de/default.aspx", Site.Search("filled"));
         }
 
         [Fact]
         public void DisplayModeFillsTheTemplate()
         {
-            Assert.Equal("<a href=\"/de/default.aspx\"><img src=\"/Images/logo.png\" alt=\"Logo\" longdesc=\"/longdesc.aspx?ImageUrl=/Images/logo.png\" /></a>",
+            Assert.Equal("<a href=\"/de/default.aspx\"><img src=\"/Images/logo.png\" alt=\"Logo\" longdesc=\"/longdesc.aspx?ImageUrl=%2fImages%2flogo.png\" /></a>",
                 Site.Div(Site.Get("/"), "image"));
+            // An empty image field shows no picture.
+            Assert.Contains("<div id=\"image\"></div>", Site.Get("/en/default.aspx"));
         }
 
         [Fact]
         public void RichHtmlRewritesImageTagsOnlyWithXhtmlCompliance()
         {
             string page = Site.Get("/");
-            Assert.Equal("<p>Logo: <img style=\"width: 40px\" src=\"/Images/logo.png\" alt=\"Logo\" border=\"0\" /></p>", Site.Div(page, "body"));
-            Assert.Equal("<p>Logo: <IMG style=\"width: 40px\" alt=Logo src=\"/Images/logo.png\" border=0></p>", Site.Div(page, "body-plain"));
+            Assert.Equal("<p>Logo: <img style=\"width: 40px\" src=\"/Images/logo.png\" alt=\"Logo\" border=\"0\" /> <img style=\"\" src=\"/Images/logo.png\" alt=\"Blue logo\" border=\"0\" /></p>", Site.Div(page, "body"));
+            Assert.Equal("<p>Logo: <IMG style=\"width: 40px\" alt=Logo src=\"/Images/logo.png\" border=0> <img style=\"\" alt=\"Blue logo\" src=\"/Images/logo.png\" border=\"0\"></p>", Site.Div(page, "body-plain"));
         }
 
         [Fact]

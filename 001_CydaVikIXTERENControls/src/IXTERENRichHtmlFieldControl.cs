@@ -45,7 +45,7 @@ namespace CydaVik.IXTEREN.Controls
         /// Matches only img tags whose attributes appear in the order style, alt, src, border;
         /// other tags pass through unchanged.
         /// </summary>
-        Regex _regexIMG = new Regex("<img[^>]*style=\\\"?([^\\\"]*)\\\"?[^>]*alt=\\\"?([^\\x20]*)\\\"?[^>]*src=\\\"?([^\\\"]*)\\\"?[^>]*border=\\\"?([^>]*)\\\"?[^>]*>"
+        Regex _regexIMG = new Regex("<img[^>]*style=\\\"?([^\\\"]*)\\\"?[^>]*alt=\\\"?((?<=\\\")[^\\\"]*|[^\\\"\\x20>]*)\\\"?[^>]*src=\\\"?([^\\\"]*)\\\"?[^>]*border=\\\"?([^\\\"\\x20>]*)\\\"?[^>]*>"
        , RegexOptions.Compiled | RegexOptions.IgnoreCase | RegexOptions.CultureInvariant | RegexOptions.IgnorePatternWhitespace);
         /// <summary>
         /// Reorders the captured attributes and closes the tag as XHTML requires.

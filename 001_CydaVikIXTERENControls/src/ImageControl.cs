@@ -60,7 +60,7 @@ namespace CydaVik.IXTEREN.Controls
                 {
                     // Only the image url is stored; the reader page combines it with the
                     // LongDescReader path when rendered.
-                    imageValue.LongDescQS = "?ImageUrl=" + imageValue.ImageUrl;
+                    imageValue.LongDescQS = "?ImageUrl=" + System.Web.HttpUtility.UrlEncode(imageValue.ImageUrl);
                 }
 
                 return imageValue; 
@@ -149,7 +149,7 @@ namespace CydaVik.IXTEREN.Controls
                             webserverRelative = string.Empty;
                         }
                         // E.g. site "/sites/a", reader "/pages/ld.aspx" and image "/img/x.png"
-                        // give longdesc="/sites/a/pages/ld.aspx?ImageUrl=/img/x.png".
+                        // give longdesc="/sites/a/pages/ld.aspx?ImageUrl=%2fimg%2fx.png".
                         result = result.Replace("@LONGDESC", "longdesc=\"" + SPHttpUtility.HtmlEncode(webserverRelative +
                                                         Field.GetCustomProperty("LongDescReader") +
                                                         imageValue.LongDescQS) + "\"");

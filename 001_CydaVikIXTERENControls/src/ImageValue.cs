@@ -20,7 +20,7 @@ namespace CydaVik.IXTEREN.Controls
         public ImageValue(string value)
         {
 
-            string[] result = value.Split(new string[] {";#"}, StringSplitOptions.None);
+            string[] result = (value + "").Split(new string[] {";#"}, StringSplitOptions.None);
             // With fewer than four parts all fields stay null; extra parts are ignored.
             if (result.Length >= 4)
             {

@@ -81,8 +81,7 @@ namespace CydaVik.IXTEREN.Controls
                         if (variationPage != null)
                         {
                             XmlAttribute xmlAttribute6 = xmldoc.CreateAttribute("Url");
-                            // Each label overwrites sourcePublishWeb, so only the last one is
-                            // closed in the finally block.
+                            // Each label's variation web is closed once its entry is added.
                             sourcePublishWeb = variationPage.PublishingWeb;
                             xmlAttribute6.Value = sourcePublishWeb.Uri.AbsolutePath + "/" + variationPage.Url;
                             xmlVariation.Attributes.Append(xmlAttribute6);
@@ -129,6 +128,8 @@ namespace CydaVik.IXTEREN.Controls
                     // Labels without a resolvable target are still listed, just without Url and
                     // IsCurrent.
                     xmlVariations.AppendChild(xmlVariation);
+                    if (sourcePublishWeb != null) sourcePublishWeb.Close();
+                    sourcePublishWeb = null;
                 }
 
 
@@ -144,7 +145,6 @@ namespace CydaVik.IXTEREN.Controls
             }
             finally
             {
-                if (publishWeb != null) publishWeb.Close();
                 if (sourcePublishWeb != null) sourcePublishWeb.Close();
             }
         }

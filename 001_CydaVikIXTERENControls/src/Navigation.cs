@@ -114,7 +114,7 @@ namespace CydaVik.IXTEREN.Controls
                 // The current item's depth is recorded on the root element for the XSLT.
                 AddXmlAttribute(xmlDocument, xmlDocument.ChildNodes[0], "CurrentLevel", item.Depth.ToString());
             }
-            else if (_currentNodeKey.ToLower().Contains(item.DataPath.ToString().ToLower()))
+            else if ((_currentNodeKey.ToLower() + "/").StartsWith(item.DataPath.ToString().ToLower().TrimEnd('/') + "/"))
             {
                 AddXmlAttribute(xmlDocument, xmlMenuItem, "Selected", "True");
             }
@@ -159,7 +159,7 @@ namespace CydaVik.IXTEREN.Controls
                 refToExtract = refToExtract.Replace(extractedTag, "");
                 extractedTag = extractedTag.Replace("[", "");
                 extractedTag = extractedTag.Replace("]", "");
-                string[] infos = extractedTag.Split(new char[] { ':' });
+                string[] infos = extractedTag.Split(new char[] { ':' }, 2);
                 if (infos[1].Length > 0)
                 {
                     refToFill = infos[1];

@@ -17,6 +17,8 @@ namespace CydaVik.IXTEREN.UserControlZone
 
         private SPListItemCollection availableUserControls;
 
+        private SPWeb availableUserControlsWeb;
+
         private IDictionary<string, string> UserControls
         {
             get
@@ -55,6 +57,12 @@ namespace CydaVik.IXTEREN.UserControlZone
             {
                 userControls = new Dictionary<string, string>();
             }
+        }
+
+        protected override void OnUnload(EventArgs e)
+        {
+            if (availableUserControlsWeb != null) availableUserControlsWeb.Dispose();
+            base.OnUnload(e);
         }
 
         public override object Value
@@ -121,13 +129,12 @@ namespace CydaVik.IXTEREN.UserControlZone
                     {
                         // WebSiteUrl is relative to the site collection, e.g. "" + "/controls" for
                         // the root.
-                        using (SPWeb web = SPContext.Current.Site.OpenWeb(baseUrl + WebSiteUrl))
-                        {
-                            SPList lib = web.Lists[this.Field.GetCustomProperty("ListTitle") + ""];
-                            // The items are cached for the life of this control, so the library is
-                            // read once per request.
-                            availableUserControls = lib.Items;
-                        }
+                        // The web stays open while the items are read and is disposed in OnUnload.
+                        availableUserControlsWeb = SPContext.Current.Site.OpenWeb(baseUrl + WebSiteUrl);
+                        SPList lib = availableUserControlsWeb.Lists[this.Field.GetCustomProperty("ListTitle") + ""];
+                        // The items are cached for the life of this control, so the library is
+                        // read once per request.
+                        availableUserControls = lib.Items;
                     }
                     catch (System.IO.FileNotFoundException ex)
                     {

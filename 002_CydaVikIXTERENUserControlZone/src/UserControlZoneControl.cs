@@ -133,6 +133,7 @@ namespace CydaVik.IXTEREN.UserControlZone
 
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             string selectedAscxUrl = SelectedAscxUrl;
             if (!string.IsNullOrEmpty(selectedAscxUrl))
             {

@@ -68,8 +68,8 @@ public static class ExampleSite
         home["A"] = "filled";
         home["Parts"] = "a;b;c";
         home["Description"] = "The home page of the site";
-        home["Body"] = "<p>Logo: <IMG style=\"width: 40px\" alt=Logo src=\"/Images/logo.png\" border=0></p>";
-        home["Image"] = "/Images/logo.png;#Logo;#?ImageUrl=/Images/logo.png;#/de/default.aspx";
+        home["Body"] = "<p>Logo: <IMG style=\"width: 40px\" alt=Logo src=\"/Images/logo.png\" border=0> <img style=\"\" alt=\"Blue logo\" src=\"/Images/logo.png\" border=\"0\"></p>";
+        home["Image"] = "/Images/logo.png;#Logo;#?ImageUrl=%2fImages%2flogo.png;#/de/default.aspx";
         home["Zones"] = "Left#;/controls/UserControls/Teaser.ascx##;Right#;/controls/UserControls/Missing.ascx##;";
         ImageField image = (ImageField)pages.Fields.GetFieldByInternalName("Image");
         image.Template = "<a href=\"@LINKURL\"><img src=\"@SRC\" alt=\"@ALT\" @LONGDESC /></a>";

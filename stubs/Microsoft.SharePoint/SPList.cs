@@ -111,14 +111,13 @@ namespace Microsoft.SharePoint
         public SPFile File { get; }
         public SPFieldCollection Fields => ParentList.Fields;
 
-        /// <summary>The field's value made from the stored text, or null when nothing is stored.</summary>
+        /// <summary>The field's value made from the stored text, which is null when nothing is stored.</summary>
         public object this[string fieldName]
         {
             get
             {
                 SPField field = Fields.GetFieldByInternalName(fieldName);
-                string text = GetText(fieldName);
-                return text == null ? null : field.GetFieldValue(text);
+                return field.GetFieldValue(GetText(fieldName));
             }
             set
             {
