@@ -11,13 +11,13 @@ site=$out/site
 
 rm -rf "$out"
 mkdir -p "$site/bin" "$site/_controltemplates" "$site/_xml" "$out/run"
-for project in 001_CydaVikIXTERENControls 002_CydaVikIXTERENUserControlZone stubs/Selnonia.MembershipExtensions; do
+for project in CydaVik.IXTEREN.Controls CydaVik.IXTEREN.UserControlZone stubs/Selnonia.MembershipExtensions; do
     dotnet build -nologo -v q -c Release -o "$site/bin" "$project"
 done
 cp -r example/. "$site/"
-cp -r 001_CydaVikIXTERENControls/xsltDocs "$site/"
-cp 00*/TEMPLATE/CONTROLTEMPLATES/*.ascx "$site/_controltemplates/"
-cp 00*/TEMPLATE/XML/*.xml "$site/_xml/"
+cp -r CydaVik.IXTEREN.Controls/xsltDocs "$site/"
+cp CydaVik.IXTEREN.*/TEMPLATE/CONTROLTEMPLATES/*.ascx "$site/_controltemplates/"
+cp CydaVik.IXTEREN.*/TEMPLATE/XML/*.xml "$site/_xml/"
 chown -R www-data "$out/run"
 
 cat > "$out/apache.conf" <<CONF
