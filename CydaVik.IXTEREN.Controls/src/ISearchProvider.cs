@@ -11,8 +11,8 @@ namespace CydaVik.IXTEREN.Controls
     {
         /// <summary>
         /// Returns one page of results for the query. resultsPageIndex is zero-based, and the
-        /// markers replace hit tags only when hightlight is true.
+        /// markers replace hit tags only when highlight is true.
         /// </summary>
-        SearchResults ExecuteQuery(string queryText, int resultsPerPage, int resultsPageIndex, bool hightlight, string highlightBefore, string highlightAfter, string scope);
+        SearchResults ExecuteQuery(string queryText, int resultsPerPage, int resultsPageIndex, bool highlight, string highlightBefore, string highlightAfter, string scope);
     }
 }

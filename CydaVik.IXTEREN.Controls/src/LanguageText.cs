@@ -78,7 +78,7 @@ namespace CydaVik.IXTEREN.Controls
                 using (SPWeb web = site.OpenWeb(webSiteUrl))
                 {
                     SPList list = web.Lists[listTitle];
-                    string filedValue;
+                    string fieldValue;
                     // Without ParamName the ColumnValueTrue row is always used; with it, the query
                     // string must match ParamValue exactly.
                     if (!string.IsNullOrEmpty(paramName))
@@ -86,22 +86,22 @@ namespace CydaVik.IXTEREN.Controls
                         if (!string.IsNullOrEmpty(Page.Request.QueryString[paramName]) &&
                               Page.Request.QueryString[paramName] == paramValue)
                         {
-                            filedValue = columnValueTrue;
+                            fieldValue = columnValueTrue;
                         }
                         else
                         {
-                            filedValue = columnValueFalse;
+                            fieldValue = columnValueFalse;
                         }
                     }
                     else
                     {
-                        filedValue = columnValueTrue;
+                        fieldValue = columnValueTrue;
                     }
 
                     SPQuery query = new SPQuery();
                     // The value is matched as a Text field, so the column named by ColumnName must
                     // hold the key text.
-                    query.Query = "<Where><Eq><FieldRef Name='" + columnName + "'/><Value Type='Text'>" + filedValue + "</Value></Eq></Where>";
+                    query.Query = "<Where><Eq><FieldRef Name='" + columnName + "'/><Value Type='Text'>" + fieldValue + "</Value></Eq></Where>";
                     SPListItemCollection items = list.GetItems(query);
 
                     // When no locale matches, the loop ends with langIndex equal to
