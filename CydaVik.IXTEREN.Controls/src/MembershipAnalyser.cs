@@ -52,16 +52,16 @@ namespace CydaVik.IXTEREN.Controls
                         {
                             //splitting for "OR"
                             string[] orLogic = expression.Split(new char[] { '+' }, StringSplitOptions.RemoveEmptyEntries);
-                            bool strOr = false;
+                            bool orResult = false;
                             foreach (var groupConditions in orLogic)
                             {
 
                                 // Empty pieces are dropped, so "A**B" equals "A*B"; a rule with no
-                                // names leaves strOr false.
+                                // names leaves orResult false.
                                 string[] searchArguments = groupConditions.Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
 
                                 // Starts true so an AND chain holds until one name fails.
-                                bool tmp = true;
+                                bool andResult = true;
                                 foreach (var item in searchArguments)
                                 {
                                     string searchFor = item;
@@ -99,14 +99,13 @@ namespace CydaVik.IXTEREN.Controls
                                             try
                                             {
                                                 SPGroup group = site.RootWeb.Groups[searchFor];
-                                                foreach (var item2 in roles)
+                                                foreach (var role in roles)
                                                 {
                                                     try
                                                     {
                                                         // Role users are looked up in lower case as
                                                         // "providername:role", e.g. "roles:editors".
-                                                        string searchString = (Roles.Provider.Name + ":" + item2);
-                                                        SPUser rootUser = group.Users[searchString.ToLower()];
+                                                        SPUser rootUser = group.Users[(Roles.Provider.Name + ":" + role).ToLower()];
                                                         // One matching role is enough.
                                                         found = true;
                                                         break;
@@ -128,11 +127,11 @@ namespace CydaVik.IXTEREN.Controls
                                     {
                                         inGroup = !inGroup;
                                     }
-                                    tmp = tmp && inGroup;
+                                    andResult = andResult && inGroup;
                                 }
-                                strOr = strOr || tmp;
+                                orResult = orResult || andResult;
                             }
-                            ret = strOr;
+                            ret = orResult;
                         }
                     }
                     // The site's RootWeb is disposed here, inside the using block for the site.
