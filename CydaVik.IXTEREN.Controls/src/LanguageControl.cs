@@ -51,44 +51,44 @@ namespace CydaVik.IXTEREN.Controls
                 {
                     XmlNode xmlVariation = xmldoc.CreateElement("Variation");
 
-                    XmlAttribute xmlAttribute1 = xmldoc.CreateAttribute("Title");
-                    xmlAttribute1.Value = label.Title;
-                    xmlVariation.Attributes.Append(xmlAttribute1);
+                    XmlAttribute titleAttribute = xmldoc.CreateAttribute("Title");
+                    titleAttribute.Value = label.Title;
+                    xmlVariation.Attributes.Append(titleAttribute);
 
-                    XmlAttribute xmlAttribute2 = xmldoc.CreateAttribute("DisplayName");
-                    xmlAttribute2.Value = label.DisplayName;
-                    xmlVariation.Attributes.Append(xmlAttribute2);
+                    XmlAttribute displayNameAttribute = xmldoc.CreateAttribute("DisplayName");
+                    displayNameAttribute.Value = label.DisplayName;
+                    xmlVariation.Attributes.Append(displayNameAttribute);
 
-                    XmlAttribute xmlAttribute3 = xmldoc.CreateAttribute("IsSource");
-                    xmlAttribute3.Value = label.IsSource.ToString();
-                    xmlVariation.Attributes.Append(xmlAttribute3);
+                    XmlAttribute isSourceAttribute = xmldoc.CreateAttribute("IsSource");
+                    isSourceAttribute.Value = label.IsSource.ToString();
+                    xmlVariation.Attributes.Append(isSourceAttribute);
 
                     // The label containing the current web is marked current and keeps the
                     // requested path and query.
                     if (context.Web.Url.StartsWith(label.TopWebUrl))
                     {
-                        XmlAttribute xmlAttribute4 = xmldoc.CreateAttribute("Url");
-                        xmlAttribute4.Value = this.Page.Request.Url.PathAndQuery;
-                        xmlVariation.Attributes.Append(xmlAttribute4);
+                        XmlAttribute urlAttribute = xmldoc.CreateAttribute("Url");
+                        urlAttribute.Value = this.Page.Request.Url.PathAndQuery;
+                        xmlVariation.Attributes.Append(urlAttribute);
 
-                        XmlAttribute xmlAttribute5 = xmldoc.CreateAttribute("IsCurrent");
-                        xmlAttribute5.Value = "True";
-                        xmlVariation.Attributes.Append(xmlAttribute5);
+                        XmlAttribute isCurrentAttribute = xmldoc.CreateAttribute("IsCurrent");
+                        isCurrentAttribute.Value = "True";
+                        xmlVariation.Attributes.Append(isCurrentAttribute);
                     }
                     else if (publishPage != null)
                     {
                         PublishingPage variationPage = publishPage.GetVariation(label);
                         if (variationPage != null)
                         {
-                            XmlAttribute xmlAttribute6 = xmldoc.CreateAttribute("Url");
+                            XmlAttribute urlAttribute = xmldoc.CreateAttribute("Url");
                             // Each label's variation web is closed once its entry is added.
                             sourcePublishWeb = variationPage.PublishingWeb;
-                            xmlAttribute6.Value = sourcePublishWeb.Uri.AbsolutePath + "/" + variationPage.Url;
-                            xmlVariation.Attributes.Append(xmlAttribute6);
+                            urlAttribute.Value = sourcePublishWeb.Uri.AbsolutePath + "/" + variationPage.Url;
+                            xmlVariation.Attributes.Append(urlAttribute);
 
-                            XmlAttribute xmlAttribute7 = xmldoc.CreateAttribute("IsCurrent");
-                            xmlAttribute7.Value = "False";
-                            xmlVariation.Attributes.Append(xmlAttribute7);
+                            XmlAttribute isCurrentAttribute = xmldoc.CreateAttribute("IsCurrent");
+                            isCurrentAttribute.Value = "False";
+                            xmlVariation.Attributes.Append(isCurrentAttribute);
                         }
                         else
                         {
@@ -98,13 +98,13 @@ namespace CydaVik.IXTEREN.Controls
                             sourcePublishWeb = publishWeb.GetVariation(label);
                             if (sourcePublishWeb != null)
                             {
-                                XmlAttribute xmlAttribute8 = xmldoc.CreateAttribute("Url");
-                                xmlAttribute8.Value = sourcePublishWeb.Uri.AbsolutePath;
-                                xmlVariation.Attributes.Append(xmlAttribute8);
+                                XmlAttribute urlAttribute = xmldoc.CreateAttribute("Url");
+                                urlAttribute.Value = sourcePublishWeb.Uri.AbsolutePath;
+                                xmlVariation.Attributes.Append(urlAttribute);
 
-                                XmlAttribute xmlAttribute9 = xmldoc.CreateAttribute("IsCurrent");
-                                xmlAttribute9.Value = "False";
-                                xmlVariation.Attributes.Append(xmlAttribute9);
+                                XmlAttribute isCurrentAttribute = xmldoc.CreateAttribute("IsCurrent");
+                                isCurrentAttribute.Value = "False";
+                                xmlVariation.Attributes.Append(isCurrentAttribute);
                             }
                         }
                     }
@@ -115,13 +115,13 @@ namespace CydaVik.IXTEREN.Controls
                         sourcePublishWeb = publishWeb.GetVariation(label);
                         if (sourcePublishWeb != null)
                         {
-                            XmlAttribute xmlAttribute10 = xmldoc.CreateAttribute("Url");
-                            xmlAttribute10.Value = sourcePublishWeb.Url;
-                            xmlVariation.Attributes.Append(xmlAttribute10);
+                            XmlAttribute urlAttribute = xmldoc.CreateAttribute("Url");
+                            urlAttribute.Value = sourcePublishWeb.Url;
+                            xmlVariation.Attributes.Append(urlAttribute);
 
-                            XmlAttribute xmlAttribute11 = xmldoc.CreateAttribute("IsCurrent");
-                            xmlAttribute11.Value = "False";
-                            xmlVariation.Attributes.Append(xmlAttribute11);
+                            XmlAttribute isCurrentAttribute = xmldoc.CreateAttribute("IsCurrent");
+                            isCurrentAttribute.Value = "False";
+                            xmlVariation.Attributes.Append(isCurrentAttribute);
                         }
                     }
                     
