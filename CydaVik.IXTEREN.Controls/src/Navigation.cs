@@ -46,7 +46,7 @@ namespace CydaVik.IXTEREN.Controls
             SiteMapProvider provider = dataSource.Provider;
             // Assumes a SiteMapDataSource with a current node; otherwise this throws.
             SiteMapNode currentNode = provider.CurrentNode;
-            _currentNodeKey = currentNode.Key.ToString();
+            _currentNodeKey = currentNode.Key;
 
             XmlDocument xmlDocument = new XmlDocument();
 
@@ -99,22 +99,22 @@ namespace CydaVik.IXTEREN.Controls
             AddXmlAttribute(xmlDocument, xmlMenuItem, "ToolTip", toolTip);
             AddXmlAttribute(xmlDocument, xmlMenuItem, "Level", item.Depth.ToString());
             AddXmlAttribute(xmlDocument, xmlMenuItem, "Selected", item.Selected.ToString());
-            AddXmlAttribute(xmlDocument, xmlMenuItem, "Key", item.DataPath.ToString());
+            AddXmlAttribute(xmlDocument, xmlMenuItem, "Key", item.DataPath);
             // Added first and overwritten when a parent exists, since appending an attribute of
             // the same name replaces it.
             AddXmlAttribute(xmlDocument, xmlMenuItem, "ParentKey", "");
             if (item.Parent != null)
             {
-                AddXmlAttribute(xmlDocument, xmlMenuItem, "ParentKey", item.Parent.DataPath.ToString());
+                AddXmlAttribute(xmlDocument, xmlMenuItem, "ParentKey", item.Parent.DataPath);
             }
 
-            if (item.DataPath.ToString().ToLower() == _currentNodeKey.ToLower())
+            if (item.DataPath.ToLower() == _currentNodeKey.ToLower())
             {
                 AddXmlAttribute(xmlDocument, xmlMenuItem, "Selected", "True");
                 // The current item's depth is recorded on the root element for the XSLT.
                 AddXmlAttribute(xmlDocument, xmlDocument.ChildNodes[0], "CurrentLevel", item.Depth.ToString());
             }
-            else if ((_currentNodeKey.ToLower() + "/").StartsWith(item.DataPath.ToString().ToLower().TrimEnd('/') + "/"))
+            else if ((_currentNodeKey.ToLower() + "/").StartsWith(item.DataPath.ToLower().TrimEnd('/') + "/"))
             {
                 AddXmlAttribute(xmlDocument, xmlMenuItem, "Selected", "True");
             }
@@ -123,7 +123,7 @@ namespace CydaVik.IXTEREN.Controls
             {
                 XmlNode xmlMenuItems = AddXmlNode(xmlDocument, xmlMenuItem, "MenuItems");
                 AddXmlAttribute(xmlDocument, xmlMenuItems, "Level", (item.Depth + 1).ToString());
-                AddXmlAttribute(xmlDocument, xmlMenuItems, "ParentKey", item.DataPath.ToString());
+                AddXmlAttribute(xmlDocument, xmlMenuItems, "ParentKey", item.DataPath);
 
                 foreach (MenuItem childItem in item.ChildItems)
                 {
@@ -147,15 +147,15 @@ namespace CydaVik.IXTEREN.Controls
 
         private void ExtractInfo(ref string refToExtract, ref string refToFill, string parameterToExtract)
         {
-            int imagePosition = refToExtract.ToLower().IndexOf(parameterToExtract.ToLower());
-            if (imagePosition > -1)
+            int parameterPosition = refToExtract.ToLower().IndexOf(parameterToExtract.ToLower());
+            if (parameterPosition > -1)
             {
                 string extractedTag = string.Empty;
                 //extract parameter from tooltip
                 //value is prased between two brackets []
-                int tagStart = refToExtract.IndexOf('[', imagePosition);
+                int tagStart = refToExtract.IndexOf('[', parameterPosition);
                 // The tag runs from the first "[" to the first "]" after the parameter name.
-                extractedTag = refToExtract.Substring(tagStart, refToExtract.IndexOf(']', imagePosition) - tagStart + 1);
+                extractedTag = refToExtract.Substring(tagStart, refToExtract.IndexOf(']', parameterPosition) - tagStart + 1);
                 refToExtract = refToExtract.Replace(extractedTag, "");
                 extractedTag = extractedTag.Replace("[", "");
                 extractedTag = extractedTag.Replace("]", "");
