@@ -75,7 +75,7 @@ namespace CydaVik.IXTEREN.UserControlZone
 		    cqwp.GroupStyle = "DefaultHeader";
 		    // A page size of -1 is passed as is to the content query part.
 		    cqwp.PageSize = -1;
-		    cqwp.ConnectionID = new System.Guid("00000000-0000-0000-0000-000000000000");
+		    cqwp.ConnectionID = System.Guid.Empty;
 		    cqwp.SortByFieldType = "DateTime";
 		    cqwp.ServerTemplate = "100";
 		    cqwp.UseSQLDataSourcePaging = true;
