@@ -183,8 +183,7 @@ namespace CydaVik.IXTEREN.Controls
         {
             if (ControlMode == SPControlMode.Display)
             {
-                string value = RenderPicture();
-                output.Write(value);
+                output.Write(RenderPicture());
             }
 
             base.Render(output);

@@ -38,10 +38,10 @@ namespace CydaVik.IXTEREN.Controls
                   && (!request.Url.AbsolutePath.Contains("_layouts/"))
                   && (!request.Url.AbsolutePath.Contains("_form")))
             {
-                SPUser CurrentUser = SPContext.Current.Web.CurrentUser;
+                SPUser currentUser = SPContext.Current.Web.CurrentUser;
 
                 // Only anonymous visitors get cleaned output; signed-in users see the page as is.
-                if (CurrentUser == null)//anonymous user!
+                if (currentUser == null)//anonymous user!
                 {
                     response.Filter = new MOSSCleanupFilter(
                        response.Filter, SPContext.Current.Web.Locale.Name,
