@@ -33,12 +33,12 @@ namespace CydaVik.IXTEREN.Controls
                 }
                 using (SPSite site = new SPSite(SPContext.Current.Site.Url))
                 {
-                    var keywordQuery = new FullTextSqlQuery(site);
-                    keywordQuery.ResultTypes = ResultType.RelevantResults;
-                    keywordQuery.Culture = System.Globalization.CultureInfo.CurrentCulture;
-                    keywordQuery.SiteContext = new Uri(SPContext.Current.Site.Url);
-                    keywordQuery.HighlightedSentenceCount = 3;
-                    keywordQuery.TrimDuplicates = true;
+                    var fullTextQuery = new FullTextSqlQuery(site);
+                    fullTextQuery.ResultTypes = ResultType.RelevantResults;
+                    fullTextQuery.Culture = System.Globalization.CultureInfo.CurrentCulture;
+                    fullTextQuery.SiteContext = new Uri(SPContext.Current.Site.Url);
+                    fullTextQuery.HighlightedSentenceCount = 3;
+                    fullTextQuery.TrimDuplicates = true;
                     string queryTemplate = "";
 
                     // The query text is placed inside a single-quoted literal in the SQL template,
@@ -50,8 +50,8 @@ namespace CydaVik.IXTEREN.Controls
                     if (queryText.Contains("*"))
                     {
                         //Wildcard - match any keyword and switch stemming off.
-                        keywordQuery.KeywordInclusion = KeywordInclusion.AnyKeyword;
-                        keywordQuery.EnableStemming = false;
+                        fullTextQuery.KeywordInclusion = KeywordInclusion.AnyKeyword;
+                        fullTextQuery.EnableStemming = false;
                         queryTemplate = "SELECT Path, Rank, Title, HitHighlightedSummary FROM SCOPE() WHERE \"scope\"='{0}' AND CONTAINS ('\"{1}\"') ORDER By Rank DESC";
                     }
                     else
@@ -69,14 +69,14 @@ namespace CydaVik.IXTEREN.Controls
                         if (queryText.Contains("\""))
                         {
                             //Match exactly as we have quotes
-                            keywordQuery.KeywordInclusion = KeywordInclusion.AllKeywords;
+                            fullTextQuery.KeywordInclusion = KeywordInclusion.AllKeywords;
                         }
                         else
                         {
                             //Use ANY keyword for improved search results
-                            keywordQuery.KeywordInclusion = KeywordInclusion.AnyKeyword;
+                            fullTextQuery.KeywordInclusion = KeywordInclusion.AnyKeyword;
                         }
-                        keywordQuery.EnableStemming = true;
+                        fullTextQuery.EnableStemming = true;
                         queryTemplate = "SELECT Path, Rank, Title, HitHighlightedSummary FROM SCOPE() WHERE \"scope\"='{0}' AND FREETEXT(DefaultProperties, '{1}') ORDER By Rank DESC";
                     }
 
@@ -89,12 +89,12 @@ namespace CydaVik.IXTEREN.Controls
                         // The scope is also placed inside a quoted literal, so its quotes are
                         // stripped too. A null scope becomes empty.
                         string safeScope = (scope ?? string.Empty).Replace("'", string.Empty);
-                        keywordQuery.QueryText = string.Format(queryTemplate, safeScope, queryText);
+                        fullTextQuery.QueryText = string.Format(queryTemplate, safeScope, queryText);
                         // Pages are zero-based. For example, page 2 with 10 per page starts at row
                         // 20.
-                        keywordQuery.StartRow = resultsPageIndex * resultsPerPage;
-                        keywordQuery.RowLimit = resultsPerPage;
-                        ResultTableCollection resultsTableCollection = keywordQuery.Execute();
+                        fullTextQuery.StartRow = resultsPageIndex * resultsPerPage;
+                        fullTextQuery.RowLimit = resultsPerPage;
+                        ResultTableCollection resultsTableCollection = fullTextQuery.Execute();
                         ResultTable searchResultTable = resultsTableCollection[ResultType.RelevantResults];
                         while (searchResultTable.Read())
                         {
