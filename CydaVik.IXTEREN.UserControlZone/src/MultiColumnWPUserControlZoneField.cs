@@ -121,11 +121,11 @@ namespace CydaVik.IXTEREN.UserControlZone
                     string[] controlData = controlElement.Split(new string[] { "#;" }, StringSplitOptions.RemoveEmptyEntries);
                     if (controlData.Length == 2)
                     {
-                        string webpartId = controlData[0];
-                        string webpartSrc = controlData[1];
+                        string controlId = controlData[0];
+                        string ascxUrl = controlData[1];
                         // A repeated id throws ArgumentException from Dictionary.Add, so the whole
                         // value fails to load.
-                        controls.Add(webpartId, webpartSrc);
+                        controls.Add(controlId, ascxUrl);
                     }
                 }
             }
